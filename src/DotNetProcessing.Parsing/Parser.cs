@@ -27,7 +27,7 @@ namespace DotNetProcessing.Parsing
 		public void Export(int type, string dir, string name)
 		{
 			Directory.CreateDirectory(dir);
-			File.Copy(kernel, Path.Combine(dir, Path.GetFileName(kernel)));
+			File.Copy(kernel, Path.Combine(dir, Path.GetFileName(kernel)), true);
 			Compile(Path.Combine(dir, name + (type == 0 ? ".exe" : ".dll")), type == 0);
 			if (type == 1)
 				File.WriteAllText(Path.Combine(dir, name + ".html"), "<object classid=\"" + name + ".dll#Running\"></object>");
