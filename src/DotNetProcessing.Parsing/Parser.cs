@@ -9,13 +9,13 @@ namespace DotNetProcessing.Parsing
 {
 	public class Parser
 	{
-		private string str;
+		private string sketch;
 		private string syn;
 		private string kernel = typeof(Kernel.Kernel).Assembly.Location;
 
-		public Parser(string str, string syn, string sketchName)
+		public Parser(string sketch, string syn, string sketchName)
 		{
-			this.str = str;
+			this.sketch = sketch;
 			this.syn = syn;
 		}
 
@@ -36,7 +36,7 @@ namespace DotNetProcessing.Parsing
 		private void Compile(string output, bool exe)
 		{
 			CodeDomProvider provider = new CSharpCodeProvider();
-			string code = str;
+			string code = sketch;
 			int header = 0;
 			if (syn == "vb")
 			{
